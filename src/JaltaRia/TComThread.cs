@@ -12,6 +12,12 @@ namespace JaltaRia
     [Borland.Delphi.TUnitNameAttribute("JaltaRia")]
     public partial class TComThread : Borland.Vcl.TThread
     {
+        #region Fields
+        private TJaltaRia Owner;
+        private uint ComDevice;
+        private bool Disposed_;
+        #endregion
+        
         #region Methods
         protected internal void DoExecuteReceive()
         {
@@ -261,6 +267,10 @@ namespace JaltaRia
         [CLSCompliant(false)]
         public partial class b : Borland.Vcl.TThread.__n91075248e8f09c5a3bfe1d5a
         {
+            #region Fields
+            public static TComThread.b g;
+            #endregion
+            
             #region Constructors
             public b() : base()
             {
@@ -279,7 +289,7 @@ namespace JaltaRia
             /// <summary>
             /// Constructor
             /// </summary>
-            public override System.Object __n44d8890f883820620ec58307(TJaltaRia AOwner)
+            public virtual System.Object __n44d8890f883820620ec58307(TJaltaRia AOwner)
             {
                 System.Object Result = default(System.Object);
                 Result = new TComThread(AOwner);

@@ -27,6 +27,20 @@ namespace Borland.Vcl.Units {
 }
 namespace Borland.Vcl.Units {
 	internal sealed class Windows {
+		// ------------------------- Windows: Constants -------------------------
+		internal const uint GENERIC_READ = 0x80000000;
+		internal const uint GENERIC_WRITE = 0x40000000;
+		internal const uint OPEN_EXISTING = 3;
+		internal const uint PURGE_TXABORT = 0x0001;
+		internal const uint PURGE_RXABORT = 0x0002;
+		internal const uint PURGE_TXCLEAR = 0x0004;
+		internal const uint PURGE_RXCLEAR = 0x0008;
+		internal const uint MS_CTS_ON = 0x0010;
+		internal const uint MS_DSR_ON = 0x0020;
+		internal const uint MS_RING_ON = 0x0040;
+		internal const uint MS_RLSD_ON = 0x0080;
+		internal const uint MAXDWORD = 0xFFFFFFFF;
+		
 		// -------------------------- Windows: Imports --------------------------
 		[System.Runtime.InteropServices.DllImport ("kernel32.dll", EntryPoint = "ClearCommError", CharSet = System.Runtime.InteropServices.CharSet.Ansi, SetLastError = true)]
 		[System.Security.SuppressUnmanagedCodeSecurityAttribute ()]
