@@ -210,6 +210,8 @@ namespace JaltaRia.Tests
                 Assert.False(port.Send("x"));
             }
             Assert.False(far.IsOpen());
+            // CreateFile's failure value is no handle: the worker keeps none to poll.
+            Assert.Equal(0u, new TComThread(missing).GetPortHandle());
         }
 
         [Fact]

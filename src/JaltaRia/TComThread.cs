@@ -171,10 +171,11 @@ namespace JaltaRia
                 Owner.Close();
                 return;
             }
-            if( ComDevice == 0 )
+            if( ComDevice == Units.JaltaRia.INVALID_HANDLE_VALUE )
             {
-                // A zero handle counts as failure; the thread still runs, but the loop exits at
-                // once because ComDevice is 0.
+                // CreateFile failed; the handle is zeroed, so the thread still runs, but the loop
+                // exits at once because ComDevice is 0.
+                ComDevice = 0;
                 Owner.Close();
             }
             else

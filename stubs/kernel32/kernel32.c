@@ -103,6 +103,8 @@ BOOL ClearCommError(int fd, DWORD *errors, COMSTAT *stat)
 /* PURGE_TXCLEAR (4) and PURGE_RXCLEAR (8) flush; the abort flags have no pending I/O to end here. */
 BOOL PurgeComm(int fd, DWORD flags)
 {
+    if (fd == 0)  /* No handle, as Win32's NULL: not standard input. */
+        return 0;
     if ((flags & 0x0C) == 0)
         return fcntl(fd, F_GETFD) != -1;
     return tcflush(fd, (flags & 0x0C) == 0x0C ? TCIOFLUSH : (flags & 8) ? TCIFLUSH : TCOFLUSH) == 0;

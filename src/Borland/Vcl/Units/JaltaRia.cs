@@ -132,7 +132,7 @@ namespace Borland.Vcl.Units {
 namespace JaltaRia.Units {
 	public sealed class JaltaRia {
 		// ------------------------- JaltaRia: Constants -------------------------
-		public const byte INVALID_HANDLE_VALUE = 0x00;
+		public const uint INVALID_HANDLE_VALUE = 0xFFFFFFFF;
 		public const byte dcb_Binary = 0x01;
 		/// <summary>
 		/// Each dcb_ constant is one bit or bit field of the packed flags word in the Win32 DCB
