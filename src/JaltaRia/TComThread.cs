@@ -157,10 +157,10 @@ namespace JaltaRia
             {
                 // Create the com device...
                 ComDevice = (uint) Borland.Vcl.Units.Windows.CreateFile(@"\\.\" + Owner.FPort, 
-                                                                        unchecked((uint) ( Borland.Vcl.Units.Windows.GENERIC_READ | Borland.Vcl.Units.Windows.GENERIC_WRITE )), 
+                                                                        Borland.Vcl.Units.Windows.GENERIC_READ | Borland.Vcl.Units.Windows.GENERIC_WRITE, 
                                                                         0u, 
                                                                         IntPtr.Zero, 
-                                                                        (uint) Borland.Vcl.Units.Windows.OPEN_EXISTING, 
+                                                                        Borland.Vcl.Units.Windows.OPEN_EXISTING, 
                                                                         0u, 
                                                                         0 );
             }
@@ -229,7 +229,7 @@ namespace JaltaRia
                 try
                 {
                     // Clear the com port...
-                    Borland.Vcl.Units.Windows.PurgeComm(unchecked((int) ComDevice), (uint) Borland.Vcl.Units.Windows.PURGE_RXCLEAR | (uint) Borland.Vcl.Units.Windows.PURGE_TXCLEAR | (uint) Borland.Vcl.Units.Windows.PURGE_RXABORT | (uint) Borland.Vcl.Units.Windows.PURGE_TXABORT);
+                    Borland.Vcl.Units.Windows.PurgeComm((int) ComDevice, Borland.Vcl.Units.Windows.PURGE_RXCLEAR | Borland.Vcl.Units.Windows.PURGE_TXCLEAR | Borland.Vcl.Units.Windows.PURGE_RXABORT | Borland.Vcl.Units.Windows.PURGE_TXABORT);
                 }
                 catch (System.Exception)
                 {
