@@ -66,7 +66,7 @@ namespace JaltaRia
         protected internal override void Execute()
         {
             TLineStatusSet lineStatus;
-            uint read, iDummy, dummy;
+            uint read, bytesRead, dummy;
             Borland.Vcl._COMSTAT ComStat = default(Borland.Vcl._COMSTAT);
             ComStat.__Initialize__();
             byte[] readBytes = default(byte[]);
@@ -108,14 +108,14 @@ namespace JaltaRia
                             // The buffer gets one spare byte: with 5 bytes queued it holds 6, and
                             // only 5 are requested.
                             System.Array.Resize(ref readBytes, (int) ( read + 1 ));
-                            Borland.Vcl.Units.Windows.ReadFile( (int) ComDevice, readBytes, read, out iDummy, default(IntPtr));
+                            Borland.Vcl.Units.Windows.ReadFile( (int) ComDevice, readBytes, read, out bytesRead, default(IntPtr));
                             // A read that returns nothing leaves FReadBuffer unchanged and raises
                             // no receive event.
-                            if( iDummy > 0 )
+                            if( bytesRead > 0 )
                             {
                                 // The buffer is trimmed to the count actually read, so with 5
                                 // requested and 3 returned the handler sees 3 bytes.
-                                System.Array.Resize(ref readBytes, (int) iDummy);
+                                System.Array.Resize(ref readBytes, (int) bytesRead);
                                 Owner.FReadBuffer = Borland.Delphi.Units.System.__n16eb5097114ff07bbe98cdfa(readBytes);
                                 if( Owner.FNeedSynchronization ) { Synchronize(DoExecuteReceive); } else { DoExecuteReceive(); };
                             };
