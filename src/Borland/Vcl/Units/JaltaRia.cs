@@ -133,12 +133,12 @@ namespace JaltaRia.Units {
 	public sealed class JaltaRia {
 		// ------------------------- JaltaRia: Constants -------------------------
 		public const uint INVALID_HANDLE_VALUE = 0xFFFFFFFF;
-		public const byte dcb_Binary = 0x01;
 		/// <summary>
 		/// Each dcb_ constant is one bit or bit field of the packed flags word in the Win32 DCB
 		/// structure, so the values must match that layout exactly; combine them with bitwise OR
 		/// before writing the word.
 		/// </summary>
+		public const byte dcb_Binary = 0x01;
 		public const byte dcb_ParityCheck = 0x02;
 		public const byte dcb_OutxCtsFlow = 0x04;
 		public const byte dcb_OutxDsrFlow = 0x08;
@@ -225,12 +225,12 @@ namespace JaltaRia.Units {
 }
 namespace JaltaRia {
 	// -------------------------------- Types --------------------------------
+	/// <summary>
+	/// Members are ordinal positions, not the speeds themselves: br009600 is 6, not 9600. Map
+	/// each member to its rate before passing it to the port, and add new rates only at the end
+	/// to keep stored ordinals valid.
+	/// </summary>
 	public enum TBaudRate: byte {
-		/// <summary>
-		/// Members are ordinal positions, not the speeds themselves: br009600 is 6, not 9600. Map
-		/// each member to its rate before passing it to the port, and add new rates only at the end
-		/// to keep stored ordinals valid.
-		/// </summary>
 		br000110 = 0,
 		br000300 = 1,
 		br000600 = 2,
